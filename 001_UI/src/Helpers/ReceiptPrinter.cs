@@ -4,7 +4,7 @@ using System.Linq;
 using System.Text;
 using OpenNETCF.IoC;
 using UI.Features.Redemption;
-using RentaRa.WSPI;
+using SoliSYSTEMS.WSPI;
 using UI.Model;
 using UI.Services;
 using log4net;

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using RentaRa.WSPI;
+using SoliSYSTEMS.WSPI;
 using UI.Infrastructure;
 
 namespace UI.Features.Redemption
@@ -202,6 +202,7 @@ namespace UI.Features.Redemption
         {
             ItemNotFound,
             BalanceExeeded,
+            NoBalanceRemains,
             OK
         }
         #endregion
@@ -405,10 +406,10 @@ namespace UI.Features.Redemption
                              select i;
             log.InfoFormat("Candidates count: {0}", candidates.Count());
 
-            #region No items of this category in this store
+            #region No balance remains in this category and subcategory
             if (candidates.Count() == 0)
             {
-                return AddItemResult.ItemNotFound;
+                return AddItemResult.NoBalanceRemains;
             }
             #endregion
 
@@ -474,7 +475,7 @@ namespace UI.Features.Redemption
                 WICItemStructure broadbandCandidate = this.remainingItems.FirstOrDefault(i => i.CategoryCode.Equals(categoryCode) && i.SubCategoryCode.Equals(BROADBAND_ITEM_SUBCATEGORY));
                 if (broadbandCandidate == null)
                 {
-                    return AddItemResult.ItemNotFound;
+                    return AddItemResult.NoBalanceRemains;
                 }
                 if (itemPrice == 0 || broadbandCandidate.Units >= offendingQuantity * multiplicity)
                 {
@@ -728,7 +729,7 @@ namespace UI.Features.Redemption
                     if (result == null || tempResult.IsBestOf(result))
                     {
                         result = tempResult;
-                    }
+                        }
                 }
                 // This caps the search at 20000 orderings, because the count grows factorially
                 // with the number of items. Past the cap, the best result found so far is used,
