@@ -70,6 +70,20 @@ namespace Tests
         }
 
         [Fact]
+        public void TryAdd_ReshuffleClaimsTheBalancesOfTheOrderingKept()
+        {
+            FoodBasket basket = Basket(0m, Line("02", "001", 4m), Line("02", "000", 6m));
+            Add(basket, 111, "02", "001", 1m, 1, 1m);
+            Add(basket, 222, "02", "001", 2m, 1, 1m, false);
+
+            Assert.Equal(FoodBasket.AddItemResult.OK, Add(basket, 333, "02", "001", 3m, 1, 1m));
+
+            Assert.Equal(1m, Remaining(basket, "02", "001"));
+            Assert.Equal(3m, Remaining(basket, "02", "000"));
+            Assert.Equal("02/001=3,02/000=3", Usage(basket));
+        }
+
+        [Fact]
         public void TryAdd_ReportsBalanceExceededWhenNoOrderingFitsThoughTheSumDoes()
         {
             FoodBasket basket = Basket(0m, Line("02", "001", 2m), Line("02", "000", 2m));

@@ -704,6 +704,7 @@ namespace UI.Features.Redemption
         {
             log.Info("(bool)TryAggresiveRedemption+");
             AggresiveRedemptionResult result = null;
+            bool[] resultAppliedOnBroadband = null;
 
             Permutations<TempWICItem> permutatedList = new Permutations<TempWICItem>(tempItems, GenerateOption.WithoutRepetition);
             int i = 0;
@@ -714,14 +715,15 @@ namespace UI.Features.Redemption
             {
                 i++;
                 // TrySubset marks AppliedOnBroadband on the shared item objects, so the flags are
-                // reset before each ordering. Without the reset, marks from a rejected ordering
-                // would carry into the one that is finally kept.
+                // reset before each ordering, saved with the ordering that is kept and put back
+                // once the search ends.
                 tempItems.ForEach(item => item.AppliedOnBroadband = false);
                 AggresiveRedemptionResult tempResult = this.TrySubset(permutatedItems.ToArray(), categoryCode, subcategoryCode);
                 if (tempResult != null && tempResult.SpecificItem != null && tempResult.SpecificItem.Units == 0)
                 {
                     log.Info("Reach 0 specifc units. Best result. Breaking permutations.");
                     result = tempResult;
+                    resultAppliedOnBroadband = tempItems.Select(item => item.AppliedOnBroadband).ToArray();
                     break;
                 }
                 if (tempResult != null)
@@ -729,7 +731,8 @@ namespace UI.Features.Redemption
                     if (result == null || tempResult.IsBestOf(result))
                     {
                         result = tempResult;
-                        }
+                        resultAppliedOnBroadband = tempItems.Select(item => item.AppliedOnBroadband).ToArray();
+                    }
                 }
                 // This caps the search at 20000 orderings, because the count grows factorially
                 // with the number of items. Past the cap, the best result found so far is used,
@@ -743,6 +746,10 @@ namespace UI.Features.Redemption
 
             if (result != null)
             {
+                for (int k = 0; k < tempItems.Count; k++)
+                {
+                    tempItems[k].AppliedOnBroadband = resultAppliedOnBroadband[k];
+                }
                 WICItemStructure remainingItem = this.remainingItems.FirstOrDefault(
                     item => item.CategoryCode.Equals(categoryCode) && item.SubCategoryCode.Equals(subcategoryCode));
                 if (remainingItem != null)
