@@ -1,5 +1,11 @@
 using System;
+using System.IO;
 using System.Windows.Forms;
+
+using OpenNETCF.IoC;
+
+using UI.Features.Main;
+using UI.Services;
 
 namespace UI
 {
@@ -13,6 +19,21 @@ namespace UI
             log4net.Config.BasicConfigurator.Configure();
             logger.Info("Terminal start");
             ObveTec.Net.ZHttpProtocol.Register();
+
+            RegisterServices(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "UserSettings.xml"));
+
+            Application.EnableVisualStyles();
+            Application.Run(new MainForm());
+        }
+
+        /// <summary>
+        /// Creates the terminal's services and registers them in RootWorkItem.
+        /// </summary>
+        public static void RegisterServices(string userSettingsFileName)
+        {
+            RootWorkItem.Services.Add(UserSettingsService.Load(userSettingsFileName));
+            RootWorkItem.Services.Add(new RepositoryService());
+            RootWorkItem.Services.AddNew<SynchronizerService>();
         }
     }
 }

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using OpenNETCF.IoC;
+using OpenNETCF.Extensions;
 using UI.Features.Redemption;
 using SoliSYSTEMS.WSPI;
 using UI.Model;

@@ -952,7 +952,7 @@ namespace UI.Services
                         }
                         else
                         {
-                            if (waLast != null && !String.IsNullOrEmpty(waLast.LastAPLFile))
+                            if (waLast != null && !String.IsNullOrEmpty(waLast.LastHCLFile))
                             {
                                 File.Copy(FileSystemHelper.GetHCLFileName(bin, false), FileSystemHelper.GetHCLFileName(bin, true));
                             }

@@ -1,0 +1,57 @@
+using System;
+using System.Windows.Forms;
+
+using UI.Features.Synchronization;
+
+namespace UI.Features.Main
+{
+    /// <summary>
+    /// The terminal's main window: a menu of its jobs.
+    /// </summary>
+    public class MainForm : Form
+    {
+        private static log4net.ILog logger = log4net.LogManager.GetLogger(typeof(MainForm));
+
+        private readonly FlowLayoutPanel menu = new FlowLayoutPanel();
+
+        public MainForm()
+        {
+            this.Text = "WIC Terminal";
+            this.ClientSize = new System.Drawing.Size(240, 320);
+            this.menu.Dock = DockStyle.Fill;
+            this.menu.FlowDirection = FlowDirection.TopDown;
+            this.Controls.Add(this.menu);
+            this.AddMenuItem("Synchronize", this.Synchronize);
+        }
+
+        private void AddMenuItem(string text, Action action)
+        {
+            Button button = new Button();
+            button.Text = text;
+            button.Width = 220;
+            button.Height = 36;
+            button.Click += (sender, e) =>
+            {
+                logger.DebugFormat("Menu: {0}", text);
+                try
+                {
+                    action();
+                }
+                catch (Exception ex)
+                {
+                    logger.Error(text, ex);
+                    MessageBox.Show(ex.Message, text);
+                }
+            };
+            this.menu.Controls.Add(button);
+        }
+
+        private void Synchronize()
+        {
+            using (SynchronizeForm form = new SynchronizeForm())
+            {
+                form.ShowDialog(this);
+            }
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace UI.Helpers
+{
+    /// <summary>
+    /// Named in the card reader's settings, which create it.
+    /// </summary>
+    public class WelbeZoSAMKeysProvider
+    {
+    }
+}
