@@ -32,7 +32,8 @@ namespace UI
         public static void RegisterServices(string userSettingsFileName)
         {
             RootWorkItem.Services.Add(UserSettingsService.Load(userSettingsFileName));
-            RootWorkItem.Services.Add(new RepositoryService());
+            RepositoryService repository = RootWorkItem.Services.Add(new RepositoryService());
+            RootWorkItem.Services.Add(new SecurityService(repository));
             RootWorkItem.Services.AddNew<SynchronizerService>();
         }
     }

@@ -1,7 +1,12 @@
 using System;
 using System.Windows.Forms;
 
+using OpenNETCF.IoC;
+
+using UI.Features.Login;
 using UI.Features.Synchronization;
+using UI.Helpers;
+using UI.Services;
 
 namespace UI.Features.Main
 {
@@ -22,6 +27,9 @@ namespace UI.Features.Main
             this.menu.FlowDirection = FlowDirection.TopDown;
             this.Controls.Add(this.menu);
             this.AddMenuItem("Synchronize", this.Synchronize);
+            this.AddMenuItem("Login", this.Login);
+            this.AddMenuItem("Terminal settings", this.PrintTerminalSettings);
+            this.AddMenuItem("Cashier report", this.PrintCashierReport);
         }
 
         private void AddMenuItem(string text, Action action)
@@ -52,6 +60,31 @@ namespace UI.Features.Main
             {
                 form.ShowDialog(this);
             }
+        }
+    
+        private void Login()
+        {
+            using (LoginForm form = new LoginForm())
+            {
+                form.ShowDialog(this);
+            }
+        }
+
+        private void PrintTerminalSettings()
+        {
+            new ReceiptPrinter().PrintTerminalSettings();
+        }
+
+        private void PrintCashierReport()
+        {
+            SecurityService security = RootWorkItem.Services.Get<SecurityService>();
+            if (security.Cashier == null)
+            {
+                MessageBox.Show("Please log in first", "Cashier report");
+                return;
+            }
+            RepositoryService repository = RootWorkItem.Services.Get<RepositoryService>();
+            new ReceiptPrinter().PrintCashierTransactions(security.Cashier.CashierNumber, repository, repository.CurrentTerminalSettings);
         }
     }
 }
