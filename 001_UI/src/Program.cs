@@ -6,6 +6,9 @@ using OpenNETCF.IoC;
 
 using UI.Features.Main;
 using UI.Services;
+using UI.Services.ReceiptConfirmation;
+using UI.Services.ScanItem;
+using UI.Services.VoidItem;
 
 namespace UI
 {
@@ -35,6 +38,10 @@ namespace UI
             RepositoryService repository = RootWorkItem.Services.Add(new RepositoryService());
             RootWorkItem.Services.Add(new SecurityService(repository));
             RootWorkItem.Services.AddNew<SynchronizerService>();
+            RootWorkItem.Services.Add(new SearchItemService(repository));
+            RootWorkItem.Services.Add(new ScanItemService());
+            RootWorkItem.Services.Add(new VoidItemService());
+            RootWorkItem.Services.Add(new ReceiptConfirmationService());
         }
     }
 }

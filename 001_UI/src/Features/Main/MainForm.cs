@@ -3,7 +3,9 @@ using System.Windows.Forms;
 
 using OpenNETCF.IoC;
 
+using UI.Features.BeginningBalance;
 using UI.Features.Login;
+using UI.Features.Redemption;
 using UI.Features.Synchronization;
 using UI.Helpers;
 using UI.Services;
@@ -28,6 +30,8 @@ namespace UI.Features.Main
             this.Controls.Add(this.menu);
             this.AddMenuItem("Synchronize", this.Synchronize);
             this.AddMenuItem("Login", this.Login);
+            this.AddMenuItem("Sale", this.Sale);
+            this.AddMenuItem("Balance", this.Balance);
             this.AddMenuItem("Terminal settings", this.PrintTerminalSettings);
             this.AddMenuItem("Cashier report", this.PrintCashierReport);
         }
@@ -67,6 +71,26 @@ namespace UI.Features.Main
             using (LoginForm form = new LoginForm())
             {
                 form.ShowDialog(this);
+            }
+        }
+
+        private void Sale()
+        {
+            Presenter presenter = new Presenter();
+            MainView view = new MainView(presenter);
+            view.FormClosed += (sender, e) => presenter.Dispose();
+            if (!presenter.StartInteraction())
+            {
+                view.Dispose();
+                presenter.Dispose();
+            }
+        }
+
+        private void Balance()
+        {
+            using (BalanceInquiryPresenter presenter = new BalanceInquiryPresenter())
+            {
+                presenter.StartInteraction();
             }
         }
 

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
 using VPOS;
-using CustomControls;
 using UI.Features.BeginningBalance;
 using UI.Features.EnterItem;
 using UI.Helpers;
