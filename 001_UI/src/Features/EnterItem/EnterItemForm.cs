@@ -1,6 +1,7 @@
 using System;
 using System.Windows.Forms;
 
+using UI.Helpers;
 using UI.Services;
 
 namespace UI.Features.EnterItem
@@ -27,18 +28,12 @@ namespace UI.Features.EnterItem
 
             this.Text = "Enter item";
             this.ClientSize = new System.Drawing.Size(240, 180);
-            FlowLayoutPanel panel = new FlowLayoutPanel();
-            panel.Dock = DockStyle.Fill;
-            panel.FlowDirection = FlowDirection.TopDown;
             Button okButton = new Button() { Text = "OK" };
             okButton.Click += this.OkButton_Click;
             Button cancelButton = new Button() { Text = "Cancel", DialogResult = DialogResult.Cancel };
             this.AcceptButton = okButton;
             this.CancelButton = cancelButton;
-            this.codeText.Width = 220;
-            this.messageLabel.Width = 220;
-            panel.Controls.AddRange(new Control[] { new Label() { Text = "UPC/PLU" }, this.codeText, okButton, cancelButton, this.messageLabel });
-            this.Controls.Add(panel);
+            FormHelper.Stack(this, new Label() { Text = "UPC/PLU" }, this.codeText, okButton, cancelButton, this.messageLabel);
         }
 
         public SearchItemService.SearchItemResult SearchItemResult { get; private set; }

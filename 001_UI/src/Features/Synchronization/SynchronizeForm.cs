@@ -4,6 +4,7 @@ using System.Windows.Forms;
 using OpenNETCF.ComponentModel;
 using OpenNETCF.IoC;
 
+using UI.Helpers;
 using UI.Services;
 
 namespace UI.Features.Synchronization
@@ -34,29 +35,14 @@ namespace UI.Features.Synchronization
 
             this.Text = "Synchronize";
             this.ClientSize = new System.Drawing.Size(240, 320);
-            FlowLayoutPanel panel = new FlowLayoutPanel();
-            panel.Dock = DockStyle.Fill;
-            panel.FlowDirection = FlowDirection.TopDown;
-            this.Controls.Add(panel);
-
             this.passwordText.PasswordChar = '*';
             this.startButton.Text = "Start";
             this.startButton.Click += this.StartButton_Click;
             this.resultLabel.Height = 60;
-            panel.Controls.Add(new Label() { Text = "User" });
-            panel.Controls.Add(this.userText);
-            panel.Controls.Add(new Label() { Text = "Password" });
-            panel.Controls.Add(this.passwordText);
-            panel.Controls.Add(this.startButton);
-            panel.Controls.Add(this.mainTaskLabel);
-            panel.Controls.Add(this.mainTaskBar);
-            panel.Controls.Add(this.detailTaskLabel);
-            panel.Controls.Add(this.detailTaskBar);
-            panel.Controls.Add(this.resultLabel);
-            foreach (Control control in panel.Controls)
-            {
-                control.Width = 220;
-            }
+            FormHelper.Stack(this,
+                new Label() { Text = "User" }, this.userText,
+                new Label() { Text = "Password" }, this.passwordText,
+                this.startButton, this.mainTaskLabel, this.mainTaskBar, this.detailTaskLabel, this.detailTaskBar, this.resultLabel);
 
             this.worker.DoWork += (sender, e) =>
             {

@@ -1,5 +1,6 @@
 using System.Windows.Forms;
 
+using UI.Helpers;
 using UI.Model;
 
 namespace UI.Services.ScanItem
@@ -24,26 +25,14 @@ namespace UI.Services.ScanItem
         /// </summary>
         public virtual ScanItemResult ScanItem(APLRecord aplRecord, Item item)
         {
-            using (Form form = new Form())
+            NumericUpDown quantity = new NumericUpDown() { Minimum = 1, Maximum = 99, Value = 1 };
+            NumericUpDown price = new NumericUpDown() { Maximum = 9999, DecimalPlaces = 2, Value = item.Price };
+            price.Enabled = item.RequirePriceEntry || aplRecord.IsCVV;
+            using (Form form = FormHelper.CreateDialog(item.Description,
+                new Label() { Text = aplRecord.ItemDescription },
+                new Label() { Text = "Quantity" }, quantity,
+                new Label() { Text = "Price" }, price))
             {
-                form.Text = item.Description;
-                form.ClientSize = new System.Drawing.Size(240, 200);
-                FlowLayoutPanel panel = new FlowLayoutPanel() { Dock = DockStyle.Fill, FlowDirection = FlowDirection.TopDown };
-                NumericUpDown quantity = new NumericUpDown() { Minimum = 1, Maximum = 99, Value = 1 };
-                NumericUpDown price = new NumericUpDown() { Maximum = 9999, DecimalPlaces = 2, Value = item.Price };
-                price.Enabled = item.RequirePriceEntry || aplRecord.IsCVV;
-                Button okButton = new Button() { Text = "OK", DialogResult = DialogResult.OK };
-                Button cancelButton = new Button() { Text = "Cancel", DialogResult = DialogResult.Cancel };
-                form.AcceptButton = okButton;
-                form.CancelButton = cancelButton;
-                panel.Controls.AddRange(new Control[]
-                {
-                    new Label() { Text = aplRecord.ItemDescription, Width = 220 },
-                    new Label() { Text = "Quantity" }, quantity,
-                    new Label() { Text = "Price" }, price,
-                    okButton, cancelButton
-                });
-                form.Controls.Add(panel);
                 if (form.ShowDialog() != DialogResult.OK)
                 {
                     logger.Debug("ScanItem cancelled");

@@ -1,5 +1,7 @@
 using System.Windows.Forms;
 
+using UI.Helpers;
+
 using TransactionItem = UI.Features.Redemption.FoodBasket.TransactionItem;
 
 namespace UI.Services.VoidItem
@@ -16,24 +18,12 @@ namespace UI.Services.VoidItem
         /// </summary>
         public virtual int? VoidItem(TransactionItem item)
         {
-            using (Form form = new Form())
+            int standing = item.Multiplier - item.VoidMultiplier;
+            NumericUpDown quantity = new NumericUpDown() { Minimum = 1, Maximum = standing, Value = standing };
+            using (Form form = FormHelper.CreateDialog("Void item",
+                new Label() { Text = item.StoreItemDescription },
+                new Label() { Text = "Units to void" }, quantity))
             {
-                form.Text = "Void item";
-                form.ClientSize = new System.Drawing.Size(240, 160);
-                FlowLayoutPanel panel = new FlowLayoutPanel() { Dock = DockStyle.Fill, FlowDirection = FlowDirection.TopDown };
-                int standing = item.Multiplier - item.VoidMultiplier;
-                NumericUpDown quantity = new NumericUpDown() { Minimum = 1, Maximum = standing, Value = standing };
-                Button okButton = new Button() { Text = "OK", DialogResult = DialogResult.OK };
-                Button cancelButton = new Button() { Text = "Cancel", DialogResult = DialogResult.Cancel };
-                form.AcceptButton = okButton;
-                form.CancelButton = cancelButton;
-                panel.Controls.AddRange(new Control[]
-                {
-                    new Label() { Text = item.StoreItemDescription, Width = 220 },
-                    new Label() { Text = "Units to void" }, quantity,
-                    okButton, cancelButton
-                });
-                form.Controls.Add(panel);
                 if (form.ShowDialog() != DialogResult.OK)
                 {
                     logger.Debug("VoidItem cancelled");
