@@ -134,7 +134,7 @@ namespace Tests
             Assert.Contains("Not yet synchronized", Paper());
             Assert.DoesNotContain(Paper(), l => l.StartsWith("Store Name"));
 
-            Synchronize();
+            TestTerminal.SynchronizeAndLogIn();
             File.Delete("Paper.txt");
             new ReceiptPrinter().PrintTerminalSettings();
 
@@ -149,20 +149,7 @@ namespace Tests
         private static UI.Model.Cashier Synchronized()
         {
             TestTerminal.Start();
-            return Synchronize();
-        }
-
-        /// <summary>
-        /// Synchronises the started terminal and logs alice in.
-        /// </summary>
-        private static UI.Model.Cashier Synchronize()
-        {
-            TestTerminal.StartServer();
-            SynchronizerService synchronizer = TestTerminal.Synchronize("terminal", "terminal1");
-            Assert.False(synchronizer.Error, synchronizer.ErrorMessage);
-            SecurityService security = RootWorkItem.Services.Get<SecurityService>();
-            Assert.True(security.Login("alice", "alice1"));
-            return security.Cashier;
+            return TestTerminal.SynchronizeAndLogIn();
         }
 
         private static WICAuthority Authority()

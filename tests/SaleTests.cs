@@ -132,10 +132,7 @@ namespace Tests
         private static Cashier Terminal(string pan, params string[] balance)
         {
             TestTerminal.Start();
-            TestTerminal.StartServer();
-            SynchronizerService synchronizer = TestTerminal.Synchronize("terminal", "terminal1");
-            Assert.False(synchronizer.Error, synchronizer.ErrorMessage);
-            Assert.True(RootWorkItem.Services.Get<SecurityService>().Login("alice", "alice1"));
+            TestTerminal.SynchronizeAndLogIn();
             File.WriteAllLines("Card.txt", new[]
             {
                 "PAN=" + pan, "IssuingEntity=1", "IssuingDate=2026-11-01", "FirstDateToSpend=2026-12-01",

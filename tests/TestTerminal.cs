@@ -79,5 +79,18 @@ namespace Tests
             synchronizer.Synchronize(new OpenNETCF.ComponentModel.BackgroundWorker(), user, password);
             return synchronizer;
         }
+
+        /// <summary>
+        /// Starts the server, synchronises the started terminal and logs alice in.
+        /// </summary>
+        public static UI.Model.Cashier SynchronizeAndLogIn()
+        {
+            StartServer();
+            SynchronizerService synchronizer = Synchronize("terminal", "terminal1");
+            Assert.False(synchronizer.Error, synchronizer.ErrorMessage);
+            SecurityService security = RootWorkItem.Services.Get<SecurityService>();
+            Assert.True(security.Login("alice", "alice1"));
+            return security.Cashier;
+        }
     }
 }
