@@ -84,6 +84,19 @@ namespace Tests
         }
 
         [Fact]
+        public void TryAdd_ReshuffleCountsBroadbandUsedByAnotherSubcategory()
+        {
+            FoodBasket basket = Basket(0m, Line("02", "001", 2m), Line("02", "000", 3m));
+            Add(basket, 111, "02", "002", 2m, 1, 1m);
+            Add(basket, 222, "02", "001", 2m, 1, 1m);
+
+            Assert.Equal(FoodBasket.AddItemResult.OK, Add(basket, 333, "02", "001", 1m, 1, 1m));
+
+            Assert.Equal(0m, Remaining(basket, "02", "000"));
+            Assert.Equal(FoodBasket.AddItemResult.BalanceExeeded, Add(basket, 444, "02", "002", 1m, 1, 1m));
+        }
+
+        [Fact]
         public void TryAdd_ReportsBalanceExceededWhenNoOrderingFitsThoughTheSumDoes()
         {
             FoodBasket basket = Basket(0m, Line("02", "001", 2m), Line("02", "000", 2m));
@@ -157,6 +170,20 @@ namespace Tests
             Assert.Equal(1m, Remaining(basket, "02", "001"));
             Assert.Equal(2m, Remaining(basket, "02", "000"));
             Assert.Equal("02/001=2", Usage(basket));
+        }
+
+        [Fact]
+        public void VoidItem_KeepsBroadbandUnitsAnotherSubcategoryStillUses()
+        {
+            FoodBasket basket = Basket(0m, Line("02", "001", 2m), Line("02", "000", 3m));
+            Add(basket, 111, "02", "002", 2m, 1, 1m);
+            Add(basket, 222, "02", "001", 1m, 1, 1m);
+
+            basket.VoidItem(1, 1);
+
+            Assert.Equal(2m, Remaining(basket, "02", "001"));
+            Assert.Equal(1m, Remaining(basket, "02", "000"));
+            Assert.Equal("02/000=2", Usage(basket));
         }
 
         [Fact]

@@ -562,7 +562,8 @@ namespace UI.Features.Redemption
             
             this.appliedItems.Where(ai => ai.CategoryCode.Equals(trxItem.CategoryCode) 
                                             && (ai.SubcategoryCode.Equals(trxItem.SubcategoryCode) 
-                                                || ai.SubcategoryCode.Equals(BROADBAND_ITEM_SUBCATEGORY))).ToList().ForEach(i => {
+                                                || ai.SubcategoryCode.Equals(BROADBAND_ITEM_SUBCATEGORY)
+                                                || ai.AppliedOnBroadband)).ToList().ForEach(i => {
                 items.Add((TempWICItem)i.Clone());
             }); // Clone applied item
 
@@ -652,7 +653,7 @@ namespace UI.Features.Redemption
             log.Info("TryAggresiveRedemption+");
 
             IEnumerable<TempWICItem> existingItems = this.appliedItems.Where(i => !i.IsZeroPrice && i.CategoryCode.Equals(categoryCode) && 
-                (i.SubcategoryCode.Equals(subcategoryCode) || i.SubcategoryCode.Equals(BROADBAND_ITEM_SUBCATEGORY)));
+                (i.SubcategoryCode.Equals(subcategoryCode) || i.SubcategoryCode.Equals(BROADBAND_ITEM_SUBCATEGORY) || i.AppliedOnBroadband));
 
             List<TempWICItem> tempItems = new List<TempWICItem>(multiplicity);
             int cp = 0;
@@ -756,7 +757,7 @@ namespace UI.Features.Redemption
                 {
                     // The remaining entries are swapped for the recomputed result objects rather
                     // than adjusted. This works because the result was replayed from the full
-                    // available balances over every applied item in this subcategory.
+                    // available balances over every applied item that draws on them.
                     this.remainingItems[this.remainingItems.IndexOf(remainingItem)] = result.SpecificItem;
                 }
                 if (!subcategoryCode.Equals(BROADBAND_ITEM_SUBCATEGORY))
