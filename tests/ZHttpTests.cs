@@ -22,13 +22,14 @@ namespace Tests
         {
             string acceptEncoding = null;
             string path = null;
-            string body = Fetch("deflate", Deflate, (enc, p) =>
+            var reply = Fetch("deflate", Deflate, (enc, p) =>
             {
                 acceptEncoding = enc;
                 path = p;
             });
 
-            Assert.Equal("WIC reply", body);
+            Assert.Equal(("WIC reply", -1L), reply);
+            Assert.Equal(("WIC reply", -1L), Fetch("deflate", Deflate, (enc, p) => { }, true));
             Assert.Equal("deflate", acceptEncoding);
             Assert.Equal("/apl/list", path);
             Assert.False(ZHttpProtocol.Register());
@@ -37,11 +38,12 @@ namespace Tests
         [Fact]
         public void GzipReplyIsUnpackedAndPlainReplyPassesThrough()
         {
-            Assert.Equal("WIC reply", Fetch("gzip", Gzip, (enc, p) => { }));
-            Assert.Equal("WIC reply", Fetch(null, b => b, (enc, p) => { }));
+            Assert.Equal(("WIC reply", -1L), Fetch("gzip", Gzip, (enc, p) => { }));
+            Assert.Equal(("WIC reply", 9L), Fetch(null, b => b, (enc, p) => { }));
         }
 
-        private static string Fetch(string encoding, System.Func<byte[], byte[]> pack, System.Action<string, string> seen)
+        private static (string Body, long Length) Fetch(string encoding, System.Func<byte[], byte[]> pack, System.Action<string, string> seen,
+            bool asynchronous = false)
         {
             int port = FreePort();
             using (HttpListener listener = new HttpListener())
@@ -63,14 +65,14 @@ namespace Tests
                 });
 
                 WebRequest request = WebRequest.Create("zhttp://127.0.0.1:" + port + "/apl/list");
-                string body;
-                using (WebResponse response = request.GetResponse())
+                (string Body, long Length) fetched;
+                using (WebResponse response = asynchronous ? request.EndGetResponse(request.BeginGetResponse(null, null)) : request.GetResponse())
                 using (StreamReader reader = new StreamReader(response.GetResponseStream()))
                 {
-                    body = reader.ReadToEnd();
+                    fetched = (reader.ReadToEnd(), response.ContentLength);
                 }
                 Assert.True(server.Wait(10000));
-                return body;
+                return fetched;
             }
         }
 

@@ -29,8 +29,8 @@ namespace ObveTec.Net {
 		override public  WebResponse GetResponse() {
 			ZHttpWebResponse	response = null;
 
-			// The wrapped request is sent here, synchronously; the async pair below returns the
-			// plain response, so its body is not unpacked.
+			// The wrapped request is sent here, synchronously; the async pair below wraps its
+			// response the same way.
 			response = new ZHttpWebResponse(request, uri);
 			return response;
 		}
@@ -57,7 +57,7 @@ namespace ObveTec.Net {
 		}
 
 		override public WebResponse EndGetResponse(IAsyncResult asyncResult) {
-			return request.EndGetResponse(asyncResult);
+			return new ZHttpWebResponse(request.EndGetResponse(asyncResult), uri);
 		}
 		
 		override public Stream GetRequestStream() {
@@ -130,8 +130,17 @@ namespace ObveTec.Net {
 			response = (HttpWebResponse)request.GetResponse();
 		}
 
+		internal ZHttpWebResponse(WebResponse response, Uri uri) {
+			this.uri = uri;
+			this.response = (HttpWebResponse)response;
+		}
+
+		/// <summary>
+		/// Unknown (-1) for a gzip or deflate reply, whose header gives the packed size and not
+		/// the length of the unpacked stream.
+		/// </summary>
 		override public	long ContentLength {
-			get { return response.ContentLength; }
+			get { return response.ContentEncoding == "gzip" || response.ContentEncoding == "deflate" ? -1 : response.ContentLength; }
 		}
 		
 		override public	string ContentType {
