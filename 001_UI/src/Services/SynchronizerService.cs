@@ -337,7 +337,7 @@ namespace UI.Services
                 if (this.repository.CurrentTerminalSettings == null)
                 {
                     this.repository.PreserveTransactions();
-                    this.MainTaskCount++;
+                    this.MainTaskProgress++;
                     return true;
                 }
                 var request = new SendTransactionRequest()
@@ -719,8 +719,8 @@ namespace UI.Services
                     innerSection.AppendChild(
                         this.CreateKey(document, "SAMVersion",
                         response.TestKeys.Equals("YES") ? waData.TestKeyVersion.ToString() : waData.ProductionKeyVersion.ToString(), "Int"));
-                    document.Save(FileSystemHelper.GetWSPIFileName(true));
                 }
+                document.Save(FileSystemHelper.GetWSPIFileName(true));
             }
             catch (Exception exc)
             {
