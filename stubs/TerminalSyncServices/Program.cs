@@ -1,5 +1,6 @@
 // Stand-in for the terminal's sync server (TerminalSyncServices), which can't be had: answers the
-// terminal's SOAP 1.1 calls over HTTP from the files of a data folder.
+// terminal's SOAP 1.1 calls over HTTPS from the files of a data folder. Its certificate for localhost
+// is made once by certificate.sh beside this file.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -60,10 +61,21 @@ namespace TerminalSyncServices
         private void Run(int port)
         {
             var listener = new HttpListener();
-            listener.Prefixes.Add(string.Format("http://127.0.0.1:{0}/", port));
-            listener.Prefixes.Add(string.Format("http://localhost:{0}/", port));
+            listener.Prefixes.Add(string.Format("https://127.0.0.1:{0}/", port));
+            listener.Prefixes.Add(string.Format("https://localhost:{0}/", port));
+            // Mono's listener takes the certificate of the port it starts on from this folder.
+            string certificates = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), ".mono", "httplistener");
+            string[] extensions = { ".cer", ".pvk" };
+            foreach (string extension in extensions)
+            {
+                File.Copy(Path.Combine(certificates, "localhost" + extension), Path.Combine(certificates, port + extension), true);
+            }
             listener.Start();
-            Console.WriteLine("TerminalSyncServices listening on http://127.0.0.1:{0}{1}", port, ServicePath);
+            foreach (string extension in extensions)
+            {
+                File.Delete(Path.Combine(certificates, port + extension));
+            }
+            Console.WriteLine("TerminalSyncServices listening on https://localhost:{0}{1}", port, ServicePath);
             while (true)
             {
                 this.Handle(listener.GetContext());

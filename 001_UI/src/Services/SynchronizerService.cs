@@ -265,7 +265,7 @@ namespace UI.Services
                 if (!String.IsNullOrEmpty(userSettings.SynchronizationSettings.Host))
                 {
                     this.tservices.Url =
-                        "http://" +
+                        "https://" +
                         userSettings.SynchronizationSettings.Host + ":" +
                         userSettings.SynchronizationSettings.Port.ToString() +
                         "/TerminalSyncServices.TerminalServices.svc";

@@ -17,7 +17,7 @@ namespace SyncLib.TerminalWebServices {
         
         /// <remarks/>
         public TerminalServices() {
-            this.Url = "http://localhost/TerminalSyncServices.TerminalServices.svc";
+            this.Url = "https://localhost/TerminalSyncServices.TerminalServices.svc";
         }
         
         /// <remarks/>
