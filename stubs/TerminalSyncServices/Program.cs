@@ -195,6 +195,9 @@ namespace TerminalSyncServices
             context.Response.StatusCode = status;
             context.Response.ContentType = "text/xml; charset=utf-8";
             context.Response.ContentLength64 = body.Length;
+            // Each connection closes after its reply: idle TLS connections tie up Mono's pool
+            // threads, and a process that runs several servers (the tests) then stalls for seconds.
+            context.Response.KeepAlive = false;
             context.Response.OutputStream.Write(body, 0, body.Length);
             context.Response.Close();
             return deflate;
