@@ -11,11 +11,8 @@ namespace ObveTec.Net {
 		Uri				uri;
 
 		internal ZHttpWebRequest(Uri uri) {
-			string				url;
-
-			url = uri.AbsoluteUri.Substring(1);
 			this.uri = uri;
-			request = (HttpWebRequest)WebRequest.Create(url);
+			request = (HttpWebRequest)WebRequest.Create(uri.AbsoluteUri.Substring(1));
 
 			// Buffers the request body so it can be resent if the server asks for authentication
 			// or redirects.
@@ -27,12 +24,9 @@ namespace ObveTec.Net {
 		}
 
 		override public  WebResponse GetResponse() {
-			ZHttpWebResponse	response = null;
-
 			// The wrapped request is sent here, synchronously; the async pair below wraps its
 			// response the same way.
-			response = new ZHttpWebResponse(request, uri);
-			return response;
+			return new ZHttpWebResponse(request, uri);
 		}
 
 		#region Miscellaneous Pass-Through Stubs
@@ -176,8 +170,7 @@ namespace ObveTec.Net {
 
 	class ZHttpWebRequestCreate : IWebRequestCreate {
 		public	WebRequest	Create(Uri uri) {
-			WebRequest	request = new ZHttpWebRequest(uri);
-			return request;
+			return new ZHttpWebRequest(uri);
 		}
 	}
 
