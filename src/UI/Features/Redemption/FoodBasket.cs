@@ -88,7 +88,7 @@ namespace UI.Features.Redemption
                 {
                     if (obj is TempWICItem)
                     {
-                        TempWICItem tempItem = (TempWICItem)obj as TempWICItem;
+                        TempWICItem tempItem = obj as TempWICItem;
 
                         int compare;
 
@@ -289,11 +289,10 @@ namespace UI.Features.Redemption
                 List<ClaimFileLine> result = new List<ClaimFileLine>(this.appliedItems.Count);
                 IEnumerable<IGrouping<string, TempWICItem>> utilization =
                     this.appliedItems.GroupBy(item => {
-                            decimal y = item.TransactionItem.UPCPLU;
                             // Lines are grouped by UPC/PLU, category, the effective subcategory
                             // and the price formatted as "00000000.00". This gives a unit of the
                             // same product sold at two prices its own claim line.
-                            return y.ToString() + item.CategoryCode + (item.AppliedOnBroadband ? BROADBAND_ITEM_SUBCATEGORY : item.SubcategoryCode) + item.TransactionItem.ItemPrice.ToString("00000000.00");
+                            return item.TransactionItem.UPCPLU.ToString() + item.CategoryCode + (item.AppliedOnBroadband ? BROADBAND_ITEM_SUBCATEGORY : item.SubcategoryCode) + item.TransactionItem.ItemPrice.ToString("00000000.00");
                         },
                              item => item);
                 int qtyCount;
@@ -788,20 +787,20 @@ namespace UI.Features.Redemption
         private AggresiveRedemptionResult TrySubset(TempWICItem[] subset, string categoryCode, string subcategoryCode)
         {
             AggresiveRedemptionResult result = new AggresiveRedemptionResult();
-            WICItemStructure candidates;
+            WICItemStructure availableItem;
 
-            candidates = this.availableItems.FirstOrDefault(i => i.CategoryCode.Equals(categoryCode)
-                                                             && i.SubCategoryCode.Equals(subcategoryCode));
-            if (candidates != null)
+            availableItem = this.availableItems.FirstOrDefault(i => i.CategoryCode.Equals(categoryCode)
+                                                                && i.SubCategoryCode.Equals(subcategoryCode));
+            if (availableItem != null)
             {
-                result.SpecificItem = new WICItemStructure(candidates.CategoryCode, candidates.SubCategoryCode, candidates.Units);
+                result.SpecificItem = new WICItemStructure(availableItem.CategoryCode, availableItem.SubCategoryCode, availableItem.Units);
             }
 
-            candidates = this.availableItems.FirstOrDefault(i => i.CategoryCode.Equals(categoryCode)
-                                                             && i.SubCategoryCode.Equals(BROADBAND_ITEM_SUBCATEGORY));
-            if (candidates != null)
+            availableItem = this.availableItems.FirstOrDefault(i => i.CategoryCode.Equals(categoryCode)
+                                                                && i.SubCategoryCode.Equals(BROADBAND_ITEM_SUBCATEGORY));
+            if (availableItem != null)
             {
-                result.BroadbandItem = new WICItemStructure(candidates.CategoryCode, candidates.SubCategoryCode, candidates.Units);
+                result.BroadbandItem = new WICItemStructure(availableItem.CategoryCode, availableItem.SubCategoryCode, availableItem.Units);
             }
 
             foreach (TempWICItem item in subset)
