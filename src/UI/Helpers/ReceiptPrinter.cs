@@ -138,7 +138,7 @@ namespace UI.Helpers
             {
                 // Closing here is wrapped so an error while closing cannot hide the exception that
                 // was rethrown from the try block.
-                try { ClosePrinter(!(exc == null)); }
+                try { ClosePrinter(exc != null); }
                 catch { }
             }
         }
@@ -174,7 +174,7 @@ namespace UI.Helpers
             }
             finally
             {
-                ClosePrinter(!(exc == null));
+                ClosePrinter(exc != null);
             }
         }
 
@@ -205,7 +205,7 @@ namespace UI.Helpers
             }
             finally
             {
-                ClosePrinter(!(exc == null));
+                ClosePrinter(exc != null);
             }
         }
 
@@ -236,7 +236,7 @@ namespace UI.Helpers
             }
             finally
             {
-                ClosePrinter(!(exc == null));
+                ClosePrinter(exc != null);
             }
         }
 
@@ -265,7 +265,7 @@ namespace UI.Helpers
             }
             finally
             {
-                ClosePrinter(!(exc == null));
+                ClosePrinter(exc != null);
             }
         }
 
@@ -748,7 +748,7 @@ namespace UI.Helpers
             // An init failure is only logged, so printing goes ahead and any fault then shows up
             // as a PrintString error.
             int result = VPOS.VPOS312.Lib_PrnInit();
-            if (result != 0)
+            if (result != VPOS.VPOS312.RET_OK)
                 logger.ErrorFormat("Lib_PrnInit error: {0}", result);
 
            

@@ -889,7 +889,7 @@ namespace UI.Services
                         this.DetailTaskTitle = "Uncompressing APL file";
                         this.bgworkder.ReportProgress(0);
                     }
-                    ms.Seek(0, 0);
+                    ms.Seek(0, SeekOrigin.Begin);
                     using (Stream fs = new FileStream(FileSystemHelper.GetAPLFileName(bin, true), FileMode.Create))
                     {
                         using (GZipStream zip = new GZipStream(ms, CompressionMode.Decompress))
@@ -1063,7 +1063,7 @@ namespace UI.Services
                         this.DetailTaskTitle = "Uncompressing HCL file";
                         this.bgworkder.ReportProgress(0);
                     }
-                    ms.Seek(0, 0);
+                    ms.Seek(0, SeekOrigin.Begin);
                     using (Stream fs = new FileStream(FileSystemHelper.GetHCLFileName(bin, true), FileMode.Create))
                     {
                         using (GZipStream zip = new GZipStream(ms, CompressionMode.Decompress))

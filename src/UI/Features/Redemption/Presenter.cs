@@ -93,7 +93,7 @@ namespace UI.Features.Redemption
             }
             catch (Exception ex)
             {
-                (this._userInteractionAlive) = false;
+                this._userInteractionAlive = false;
                 this._view.ShowErrorMessage("Start transaction error: " + ex.Message, ex);
                 this.OnExitRequested();
                 logger.Debug("-Redemtpion.Presenter.StartInteraction");
